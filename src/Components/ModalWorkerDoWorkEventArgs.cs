@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 
-using Nemesis.Collections;
 
 namespace Nemesis.UI.Components
 {

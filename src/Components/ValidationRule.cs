@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-using Nemesis.UI.Design;
 using Nemesis.UI.Tools;
 
 namespace Nemesis.UI.Components

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using Nemesis.UI.Tools;
 using System.ComponentModel;
-using Nemesis.UI.Properties;
 
 namespace Nemesis.UI.Controls
 {

@@ -256,8 +256,10 @@ namespace Nemesis.UI.Tools
 
 			if (FilterStarting != null)
 			{
-				// Unlike SearchStarting, Cancel is not checked here, so filtering always goes on.
-				FilterStarting(this, new CancelEventArgs());
+				// As with SearchStarting, a handler's Cancel stops the filtering.
+				CancelEventArgs e = new CancelEventArgs();
+				FilterStarting(this, e);
+				if (e.Cancel) return;
 			}
 
 			string filter = "";
@@ -513,9 +515,9 @@ namespace Nemesis.UI.Tools
 					Type enumType = Nullable.GetUnderlyingType(pi.ParameterType);
 					if(enumType != null && enumType.IsEnum)
 					{
-						if (value is EnumBindingValue)
+						if (value is SearchDataManager.EnumBindingValue)
 						{
-							return ((EnumBindingValue)value).Value;
+							return ((SearchDataManager.EnumBindingValue)value).Value;
 						}
 						else if (value == null)
 						{
