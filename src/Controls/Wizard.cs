@@ -746,11 +746,11 @@ namespace Nemesis.UI.Controls
 
             protected override void RemoveItem(int index)
             {
-                // The control is removed before the item, so the body's ControlRemoved handler
-                // still finds the page. Its nested Remove call then finds the page in the list and
-                // removes it there.
-                owner.pnlBody.Controls.Remove(this[index]);
+                // The item is removed before the control, so the body's ControlRemoved handler
+                // finds nothing left to remove in the list.
+                WizardPage page = this[index];
                 base.RemoveItem(index);
+                owner.pnlBody.Controls.Remove(page);
                 RaiseChanged();
             }
             /// <summary>

@@ -164,8 +164,9 @@ namespace Nemesis.UI.Controls
 			{
 				IDesignerHost host = (IDesignerHost)GetService(typeof(IDesignerHost));
 				// Removes the page currently shown, not any selected one.
-				host.DestroyComponent(wizard.CurrentPage);
-				wizard.Pages.Remove(wizard.CurrentPage);
+				WizardPage page = wizard.CurrentPage;
+				host.DestroyComponent(page);
+				wizard.Pages.Remove(page);
 			}
 		}
 	}

@@ -265,10 +265,11 @@ namespace Nemesis.UI.Controls
 			// The flag is cleared before FireActivated, otherwise the pending activation would be
 			// deferred again instead of raised.
 			layoutSuspended = false;
-			// The activated flag is never reset here, so every later ResumeLayout raises Activated
-			// again.
+			// The activated flag is cleared when the pending activation is raised, so a later
+			// ResumeLayout does not raise Activated again.
 			if (activated)
 			{
+				activated = false;
 				FireActivated();
 			}
 			base.ResumeLayout(performLayout);

@@ -456,7 +456,15 @@ namespace Nemesis.UI.Forms
                 {
                     // Копируем свойства
                     value.AllowClose = allowClose;
+                    value.AllowCollapse = allowCollapse;
+                    value.AllowDockBottom = allowDockBottom;
+                    value.AllowDockCenter = allowDockCenter;
+                    value.AllowDockLeft = allowDockLeft;
+                    value.AllowDockRight = allowDockRight;
+                    value.AllowDockTop = allowDockTop;
+                    value.AllowFloat = allowFloat;
                     value.Guid = guid;
+                    value.ShowOptions = showOptions;
                     value.TitleImage = titleImage;
                     value.TitleText = titleText;
                     value.ToolTipText = toolTipText;

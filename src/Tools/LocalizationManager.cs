@@ -801,9 +801,10 @@ namespace Nemesis.UI.Tools
 				        if (luc.GlobalLocalization)
 				        {
 				            // localization here is the static field, not a local. The loaded
-				            // translations for this language are applied first, so the shared
-				            // entry keeps the existing translations.
-				            LocalizationManager.ApplyLocalization(localization.Languages[language.Name], luc, luc.GetType().FullName);
+				            // translations for this language, where it is loaded, are applied
+				            // first, so the shared entry keeps the existing translations.
+				            if (localization.Languages.Contains(language.Name))
+				                LocalizationManager.ApplyLocalization(localization.Languages[language.Name], luc, luc.GetType().FullName);
 	                        GenerateLocalizationInternal(language, luc, luc.GetType().FullName);
 				            continue;
 				        }
