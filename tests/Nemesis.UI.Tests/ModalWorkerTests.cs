@@ -24,8 +24,7 @@ namespace Nemesis.UI.Tests
                 DocumentForm document = new DocumentForm { Dock = DockStyle.Fill };
                 host.Controls.Add(document);
                 worker.WorkCompleted += (s, e) => { result = e; host.Close(); };
-                host.Shown += (s, e) => start(document);
-                Application.Run(host);
+                MessageLoop.Run(host, () => start(document));
             }
             return result;
         }

@@ -55,6 +55,22 @@ namespace Nemesis.UI.Tests
         }
     }
 
+    public static class MessageLoop
+    {
+        /// <summary>
+        /// Calls start from the form's message loop and runs the loop until the form is closed (ten seconds at most).
+        /// </summary>
+        public static void Run(Form form, Action start)
+        {
+            using (Timer limit = new Timer { Interval = 10000 })
+            {
+                limit.Tick += (s, e) => form.Close();
+                form.Shown += (s, e) => { limit.Start(); start(); };
+                Application.Run(form);
+            }
+        }
+    }
+
     /// <summary>
     /// Keeps the values it is given; its flags start false, as a plain class's do.
     /// </summary>
