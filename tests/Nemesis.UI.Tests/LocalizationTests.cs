@@ -90,6 +90,7 @@ namespace Nemesis.UI.Tests
                 form.Show();
                 LocalizationManager.CurrentLanguage = "en";
                 Assert.Equal("Hi", control.Label.Text);
+                Assert.Equal("Save it", LocalizationManager.GetLocalizedString("Save"));
                 LocalizationManager.CurrentLanguage = "ru";
                 Assert.Equal("Привет", control.Label.Text);
             }
