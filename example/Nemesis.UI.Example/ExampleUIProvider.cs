@@ -69,6 +69,17 @@ namespace Nemesis.UI.Example
 		}
 
 		/// <summary>
+		/// Вызывает событие Closing и возвращает false, если обработчик отменил закрытие.
+		/// </summary>
+		private static bool MayClose(object sender, CancelEventHandler closing)
+		{
+			CancelEventArgs e = new CancelEventArgs();
+			if (closing != null)
+				closing(sender, e);
+			return !e.Cancel;
+		}
+
+		/// <summary>
 		/// Реализация формы документа и инструментальной формы: форма открывается в своей вкладке.
 		/// </summary>
 		private class TabImplementation : IDocumentFormImplementation, IToolFormImplementation
@@ -135,10 +146,7 @@ namespace Nemesis.UI.Example
 
 			public bool Close()
 			{
-				CancelEventArgs e = new CancelEventArgs();
-				if (Closing != null)
-					Closing(this, e);
-				if (e.Cancel)
+				if (!MayClose(this, Closing))
 					return false;
 
 				tabs.TabPages.Remove(tab);
@@ -202,10 +210,7 @@ namespace Nemesis.UI.Example
 
 			public bool Close()
 			{
-				CancelEventArgs e = new CancelEventArgs();
-				if (Closing != null)
-					Closing(this, e);
-				if (e.Cancel)
+				if (!MayClose(this, Closing))
 					return false;
 
 				parent.Controls.Remove(form);
