@@ -54,9 +54,6 @@ namespace Nemesis.UI.Controls
         /// </summary>
         protected override void OnPaintBackground(PaintEventArgs e)
         {
-            if (ClientRectangle.Width == 0 || ClientRectangle.Height == 0)
-                return;
-
             using (LinearGradientBrush brush = new LinearGradientBrush(ClientRectangle, startColor, endColor, LinearGradientMode.Horizontal))
             {
                 e.Graphics.FillRectangle(brush, ClientRectangle);
