@@ -4,7 +4,6 @@ using System.ComponentModel.Design;
 using System.ComponentModel.Design.Serialization;
 using System.Drawing;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using Nemesis.UI.Components;
@@ -57,12 +56,6 @@ namespace Nemesis.UI.Tests
             return host.GetDesigner(component).Verbs.Cast<DesignerVerb>().Single(v => v.Text.StartsWith(text));
         }
 
-        private static TDelegate Protected<TDelegate>(object target, string name) where TDelegate : class
-        {
-            MethodInfo method = target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic);
-            return (TDelegate)(object)Delegate.CreateDelegate(typeof(TDelegate), target, method);
-        }
-
         [Fact]
         public void WizardDesigner_VerbsAddAndRemoveTheShownPage()
         {
@@ -102,7 +95,7 @@ namespace Nemesis.UI.Tests
 
             form.Controls.Add((Control)surface.View);
             form.Show();
-            Func<Point, bool> hitTest = Protected<Func<Point, bool>>(host.GetDesigner(wizard), "GetHitTest");
+            Func<Point, bool> hitTest = Protected.Method<Func<Point, bool>>(host.GetDesigner(wizard), "GetHitTest");
             Button next = (Button)wizard.Controls.Find("btnNext", true).Single();
             Button back = (Button)wizard.Controls.Find("btnBack", true).Single();
             Assert.True(hitTest(next.PointToScreen(new Point(5, 5))));
@@ -127,7 +120,7 @@ namespace Nemesis.UI.Tests
             using (Bitmap bitmap = new Bitmap(300, 240))
             using (Graphics g = Graphics.FromImage(bitmap))
             {
-                Protected<Action<PaintEventArgs>>(designer, "OnPaintAdornments")(new PaintEventArgs(g, page.ClientRectangle));
+                Protected.Method<Action<PaintEventArgs>>(designer, "OnPaintAdornments")(new PaintEventArgs(g, page.ClientRectangle));
                 int numberPixels = 0;
                 for (int x = 0; x < 300; x += 2)
                     for (int y = 0; y < 240; y += 2)

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using System.Windows.Forms;
 using Nemesis.UI.Controls;
 using Xunit;
@@ -31,8 +30,7 @@ namespace Nemesis.UI.Tests
                 form.Controls.Add(box);
             box.Focus();
             Application.DoEvents();
-            MethodInfo method = typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic);
-            Action<KeyPressEventArgs> press = (Action<KeyPressEventArgs>)Delegate.CreateDelegate(typeof(Action<KeyPressEventArgs>), box, method);
+            Action<KeyPressEventArgs> press = Protected.Method<Action<KeyPressEventArgs>>(box, "OnKeyPress");
             foreach (char key in keys)
                 press(new KeyPressEventArgs(key));
             next.Focus();

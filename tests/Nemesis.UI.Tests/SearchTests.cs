@@ -5,7 +5,6 @@ using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Nemesis.UI.Controls;
@@ -182,7 +181,7 @@ namespace Nemesis.UI.Tests
             go = true;
             Assert.Throws<Exception>(() => manager.Search());
             go = false;
-            typeof(Control).GetMethod("OnKeyUp", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(name, new object[] { new KeyEventArgs(Keys.Enter) });
+            Protected.Method<Action<KeyEventArgs>>(name, "OnKeyUp")(new KeyEventArgs(Keys.Enter));
             Assert.Equal(2, starting);
 
             Assert.Throws<InvalidOperationException>(() => manager.SearchParameters.Add("other", new TextBox()));

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using Nemesis.UI;
 using Nemesis.UI.Forms;
@@ -52,6 +53,18 @@ namespace Nemesis.UI.Tests
         {
             Dockables.Add(dockable);
             return dockable;
+        }
+    }
+
+    public static class Protected
+    {
+        /// <summary>
+        /// Binds a protected method of the target to a delegate, so a test calls it as the framework does.
+        /// </summary>
+        public static TDelegate Method<TDelegate>(object target, string name) where TDelegate : class
+        {
+            MethodInfo method = target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic);
+            return (TDelegate)(object)Delegate.CreateDelegate(typeof(TDelegate), target, method);
         }
     }
 

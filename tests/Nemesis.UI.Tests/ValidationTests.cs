@@ -37,8 +37,7 @@ namespace Nemesis.UI.Tests
         internal static bool Validating(Control control)
         {
             CancelEventArgs e = new CancelEventArgs();
-            MethodInfo method = typeof(Control).GetMethod("OnValidating", BindingFlags.Instance | BindingFlags.NonPublic);
-            ((Action<CancelEventArgs>)Delegate.CreateDelegate(typeof(Action<CancelEventArgs>), control, method))(e);
+            Protected.Method<Action<CancelEventArgs>>(control, "OnValidating")(e);
             return e.Cancel;
         }
 
