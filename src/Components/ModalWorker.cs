@@ -333,13 +333,14 @@ namespace Nemesis.UI.Components
 		/// </summary>
 		protected virtual void OnProgressChanged(ModalWorkerProgressChangedEventArgs e)
 		{
-			// User handlers run first, and then the progress form is always updated, whether or
-			// not anyone subscribed.
+			// User handlers run first, and then the progress form, once a run has made one, is
+			// updated whether or not anyone subscribed.
 			if (ProgressChanged != null)
 				ProgressChanged(this, e);
 
-			// В любом случае отправляем событие на прорисовку в форму
-			progressForm.UpdateProgress(e);
+			// В любом случае отправляем событие на прорисовку в форму, если она есть
+			if (progressForm != null)
+				progressForm.UpdateProgress(e);
 		}
 
 		/// <summary>

@@ -75,8 +75,8 @@ namespace Nemesis.UI.Components
 
                     v = verbs[control];
                     // Removes only the verbs this designer added, leaving the control's other
-                    // verbs in place.
-                    if (de.Verbs.Contains(v))
+                    // verbs in place; a control deleted since has no designer left.
+                    if (de != null && de.Verbs.Contains(v))
                         de.Verbs.Remove(v);
                 }
             }

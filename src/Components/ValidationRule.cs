@@ -222,6 +222,12 @@ namespace Nemesis.UI.Components
         {
             if(disposing)
             {
+                // A disposed rule no longer runs on its control's Validating.
+                if(control != null)
+                {
+                    control.Validating -= new CancelEventHandler(Control_OnValidating);
+                }
+
                 if(toolTip != null)
                 {
                     toolTip.Dispose();

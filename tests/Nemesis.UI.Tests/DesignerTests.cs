@@ -152,6 +152,10 @@ namespace Nemesis.UI.Tests
             Record.Exception(() => verb.Invoke());
             host.DestroyComponent(provider.Rules.Single());
             Assert.Empty(provider.Rules);
+
+            host.DestroyComponent(box);
+            host.DestroyComponent(provider);
+            Assert.Null(provider.Site);
         }
     }
 }

@@ -102,6 +102,11 @@ namespace Nemesis.UI.Tests
             Assert.Throws<InvalidOperationException>(() => worker.ReportProgress("x"));
             Assert.Throws<InvalidOperationException>(() => worker.CancelAsync());
             Assert.Throws<ArgumentException>(() => worker.ProgressFormType = typeof(ModalForm));
+            ModalWorker idle = new ModalWorker { WorkerReportsProgress = true };
+            string reported = null;
+            idle.ProgressChanged += (s, e) => reported = e.ProgressMessage;
+            idle.ReportProgress("до запуска");
+            Assert.Equal("до запуска", reported);
 
             ManualResetEvent release = new ManualResetEvent(false);
             worker.DoWork += (s, e) => release.WaitOne();
