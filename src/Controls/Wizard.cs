@@ -726,7 +726,16 @@ namespace Nemesis.UI.Controls
 
             protected override void ClearItems()
             {
+                // As in RemoveItem, the items go before their controls leave the body, and each
+                // page stops redrawing the wizard.
+                WizardPage[] removed = new WizardPage[Count];
+                CopyTo(removed, 0);
                 base.ClearItems();
+                foreach (WizardPage page in removed)
+                {
+                    page.Changed -= new EventHandler(owner.OnWizardPageAttributesChanged);
+                    owner.pnlBody.Controls.Remove(page);
+                }
                 RaiseChanged();
             }
 

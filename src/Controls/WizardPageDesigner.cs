@@ -27,9 +27,9 @@ namespace Nemesis.UI.Controls
         {
             get 
             {
-                // Masking with Locked removes the move and resize handles, so the wizard alone
-                // positions its pages.
-                return base.SelectionRules & SelectionRules.Locked;
+                // Keeping only Visible and adding Locked removes the move and resize handles, so
+                // the wizard alone positions its pages.
+                return (base.SelectionRules & SelectionRules.Visible) | SelectionRules.Locked;
             }
         }
 
@@ -69,6 +69,7 @@ namespace Nemesis.UI.Controls
                 sformat.Alignment = StringAlignment.Center;
                 sformat.LineAlignment = StringAlignment.Center;
                 g.DrawString(num, font, brushText, page.ClientRectangle, sformat);
+                sformat.Dispose();
                 // Draw a border if needed
                 if (page.BorderStyle == BorderStyle.None) 
                 {

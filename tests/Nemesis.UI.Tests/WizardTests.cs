@@ -186,6 +186,10 @@ namespace Nemesis.UI.Tests
 
             a.Parent.Controls.Remove(c);
             Assert.Equal(new[] { a }, wizard.Pages);
+
+            wizard.Pages.Clear();
+            Assert.Null(a.Parent);
+            Assert.Null(wizard.CurrentPage);
         }
 
         [Fact]
