@@ -179,16 +179,17 @@ namespace Nemesis.UI.Forms
 
 			// The layout here must match DisplayRectangle: the border is at the outer pixel, the
 			// caption fills rows 1 to 15, and the content starts at row 16.
-			g.DrawRectangle(new Pen(SystemColors.GradientActiveCaption), 0, 0, Width - 1, Height - 1);
+			g.DrawRectangle(SystemPens.GradientActiveCaption, 0, 0, Width - 1, Height - 1);
 
 			// Заголовок
-			g.FillRectangle(new SolidBrush(SystemColors.ActiveCaption), 1, 1, Width - 2, 15);
+			g.FillRectangle(SystemBrushes.ActiveCaption, 1, 1, Width - 2, 15);
 
 			// Содержимое формы
-			g.FillRectangle(new SolidBrush(SystemColors.InactiveCaptionText), 1, 16, Width - 2, Height - 17);
+			g.FillRectangle(SystemBrushes.InactiveCaptionText, 1, 16, Width - 2, Height - 17);
 
 			// Заголовок формы
-			g.DrawString(titleText, new Font("Microsoft Sans Serif", 8.75f, FontStyle.Bold, GraphicsUnit.Point), new SolidBrush(SystemColors.ActiveCaptionText), 0, 0);
+			using (Font font = new Font("Microsoft Sans Serif", 8.75f, FontStyle.Bold, GraphicsUnit.Point))
+				g.DrawString(titleText, font, SystemBrushes.ActiveCaptionText, 0, 0);
 		}
 
 		#region Обработчики событий
