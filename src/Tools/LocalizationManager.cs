@@ -38,9 +38,9 @@ namespace Nemesis.UI.Tools
 		/// </remarks>
 		public static string CurrentLanguage
 		{
-			// Throws NullReferenceException until a language has been set, because CurrentLanguage
-			// starts as null and the static constructor does not set it.
-			get { return localization.CurrentLanguage.Name; }
+			// Null until a language has been set, because CurrentLanguage starts as null and the
+			// static constructor does not set it.
+			get { return localization.CurrentLanguage != null ? localization.CurrentLanguage.Name : null; }
 			set
 			{
 				// GetLanguage creates an empty Language when the name is unknown. Setting a

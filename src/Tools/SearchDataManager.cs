@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Forms;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.ComponentModel;
 using System.Data;
 
@@ -518,6 +520,11 @@ namespace Nemesis.UI.Tools
 
         private BackgroundWorker bgw;
 
+        /// <summary>
+        /// Whether each parameter control was enabled when the running search disabled it.
+        /// </summary>
+        private Dictionary<Control, bool> enabledBeforeSearch = new Dictionary<Control, bool>();
+
         private void bgw_DoWork(object sender, DoWorkEventArgs e)
         {
             // Runs on a worker thread and must not touch controls. e.Argument is the array built
@@ -528,18 +535,20 @@ namespace Nemesis.UI.Tools
 
         private void bgw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // On failure the error is logged and controls are re-enabled; the grid keeps its
-            // previous rows.
+            // On failure the error is logged and the status cleared; the grid keeps its previous
+            // rows.
             if (e.Error != null)
             {
 				Logger.Error("SearchDataManager::", e.Error);
-                SuspendControls(true);
-                return;
+                if (statusBar != null) { statusBar.Text = ""; }
             }
-            // The cast below relies on ServerObjectOptions having required a DataTable return
-            // type.
-            dgv.DataSource = e.Result;
-            if (statusBar != null) { statusBar.Text = "Загружено: " + ((DataTable)e.Result).Rows.Count.ToString() + " записей"; }
+            else
+            {
+                // The cast below relies on ServerObjectOptions having required a DataTable return
+                // type.
+                dgv.DataSource = e.Result;
+                if (statusBar != null) { statusBar.Text = "Загружено: " + ((DataTable)e.Result).Rows.Count.ToString() + " записей"; }
+            }
             // Controls are re-enabled before listeners are told Waiting.
             SuspendControls(true);
             if (LoadingStateChanged != null && LoadingStateChanged.GetInvocationList().Length > 0)
@@ -750,6 +759,9 @@ namespace Nemesis.UI.Tools
                 if (spc.DTColumnName != null && ContainsValue(spc.Control))
                 {
                     if (rowFilter.Length > 0) rowFilter += " and ";
+                    // Typed brackets, asterisks and percent signs are bracketed for the like
+                    // filters, so they match as written: a*b becomes a[*]b.
+                    string pattern = Regex.Replace(spc.Control.Text.Replace("'", "''"), @"[\[\]*%]", "[$0]");
                     switch (spc.FilteringType)
                     {
                         case ControlFilteringTypeEnum.Equality:
@@ -758,14 +770,14 @@ namespace Nemesis.UI.Tools
                             rowFilter += spc.DTColumnName + "=" + spc.Control.Text;
                             break;
                         case ControlFilteringTypeEnum.Like:
-                            // Doubling single quotes keeps the text inside the string literal:
-                            // it's becomes 'it''s'.
-                            rowFilter += spc.DTColumnName + " like '" + spc.Control.Text.Replace("'", "''") + "'";
+                            // Doubling single quotes keeps the text inside the string literal,
+                            // and the asterisk matches the leading text: it's becomes 'it''s*'.
+                            rowFilter += spc.DTColumnName + " like '" + pattern + "*'";
                             break;
                         case ControlFilteringTypeEnum.AnyPosition:
                             // Asterisks on both ends match the text anywhere in the value: ab
                             // matches "cab" and "abc".
-                            rowFilter += spc.DTColumnName + " like '*" + spc.Control.Text.Replace("'", "''") + "*'";
+                            rowFilter += spc.DTColumnName + " like '*" + pattern + "*'";
                             break;
                     }
                 }
@@ -800,15 +812,16 @@ namespace Nemesis.UI.Tools
         }
 
         /// <summary>
-        /// False disables the grid and every parameter control; true re-enables them all, including
-        /// any that were disabled before the search.
+        /// False disables the grid and every parameter control; true re-enables the grid and the
+        /// controls that were enabled before the search.
         /// </summary>
         private void SuspendControls(bool enable)
         {
             dgv.Enabled = enable;
             foreach (SearchParametersControl spc in searchParametersControls)
             {
-                spc.Control.Enabled = enable;
+                if (!enable && !bgw.IsBusy) enabledBeforeSearch[spc.Control] = spc.Control.Enabled;
+                spc.Control.Enabled = enable && enabledBeforeSearch[spc.Control];
             }
         }
 
@@ -823,8 +836,8 @@ namespace Nemesis.UI.Tools
                 if (((TextBox)control).Text.Trim().Length > 0) return true;
                 else return false;
             }
-            else if (control is MaskedTextBox && !(control is DateInput) ||
-                control is TimeInput)
+            else if (control is MaskedTextBox && !(control is DateInput) &&
+                !(control is TimeInput))
             {
                 if (((MaskedTextBox)control).Text.Trim().Length > 0) return true;
                 else return false;

@@ -5,6 +5,7 @@ using System.ComponentModel;
 using Nemesis.UI.Components;
 using System.Reflection;
 using System.Data;
+using System.Text.RegularExpressions;
 using Nemesis.UI.Controls;
 
 namespace Nemesis.UI.Tools
@@ -33,6 +34,11 @@ namespace Nemesis.UI.Tools
 		private SearchParameterCollection searchParameters = new SearchParameterCollection();
 
 		private BackgroundWorker backgroundWorker = new BackgroundWorker();
+
+		/// <summary>
+		/// Whether each parameter control was enabled when the running search disabled it.
+		/// </summary>
+		private Dictionary<Control, bool> enabledBeforeSearch = new Dictionary<Control, bool>();
 
 		public SearchManager()
 		{
@@ -278,6 +284,9 @@ namespace Nemesis.UI.Tools
 				// Doubling single quotes keeps a typed quote inside the DataView string literal.
 				// Example: O'Neil becomes 'O''Neil'.
 				string value = c.Text.Replace("'", "''");
+				// Where the filter adds its own wildcards, typed brackets, asterisks and percent
+				// signs are bracketed so they match as written: a*b becomes a[*]b.
+				string pattern = Regex.Replace(value, @"[\[\]*%]", "[$0]");
 
 				switch (sp.FilteringType)
 				{
@@ -288,13 +297,13 @@ namespace Nemesis.UI.Tools
 						filter += sp.ColumnName + " like '" + value + "'";
 						break;
 					case SearchParameterFilteringType.Contains:
-						filter += sp.ColumnName + " like '*" + value + "*'";
+						filter += sp.ColumnName + " like '*" + pattern + "*'";
 						break;
 					case SearchParameterFilteringType.StartsWith:
-						filter += sp.ColumnName + " like '" + value + "*'";
+						filter += sp.ColumnName + " like '" + pattern + "*'";
 						break;
 					case SearchParameterFilteringType.EndsWith:
-						filter += sp.ColumnName + " like '*" + value + "'";
+						filter += sp.ColumnName + " like '*" + pattern + "'";
 						break;
 				}
 			}
@@ -393,7 +402,12 @@ namespace Nemesis.UI.Tools
 			if (searchButton != null) searchButton.Enabled = enabled;
 			if (filterButton != null) filterButton.Enabled = enabled;
 
-			foreach (SearchParameter sp in searchParameters) sp.Control.Enabled = enabled;
+			// A parameter control that was disabled before the search stays disabled after it.
+			foreach (SearchParameter sp in searchParameters)
+			{
+				if (suspend && !backgroundWorker.IsBusy) enabledBeforeSearch[sp.Control] = sp.Control.Enabled;
+				sp.Control.Enabled = enabled && enabledBeforeSearch[sp.Control];
+			}
 
 			if (managedControl != null) managedControl.Enabled = enabled;
 		}
@@ -441,6 +455,7 @@ namespace Nemesis.UI.Tools
 					if (progressBar != null)
 					{
 						statusBar.Parent.Controls.Remove(progressBar);
+						progressBar.Dispose();
 						statusBar.Visible = true;
 						progressBar = null;
 					}
@@ -552,6 +567,20 @@ namespace Nemesis.UI.Tools
 				else
 				{
 					throw new Exception("DateInput может быть только DateTime?");
+				}
+			}
+			else if (control is TimeInput && pi.ParameterType == typeof(DateTime?))
+			{
+				// A TimeInput gives its time as DateTime? (null while not valid); for a string
+				// parameter it is read as any MaskedTextBox below.
+				TimeInput ti = (TimeInput)control;
+				if (ti.IsValid)
+				{
+					return ti.Value;
+				}
+				else
+				{
+					return null;
 				}
 			}
 			else if (control is MaskedTextBox)

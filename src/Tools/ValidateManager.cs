@@ -111,6 +111,16 @@ namespace Nemesis.UI.Tools
 			this.validate = true;
 		}
 
+		/// <summary>
+		/// Отключает обработчики, подключенные SetValidated.
+		/// </summary>
+		internal void SetNotValidated()
+		{
+			this.control.Validating -= new CancelEventHandler(onValidating);
+			this.control.EnabledChanged -= new EventHandler(EnabledChanged);
+			this.validate = false;
+		}
+
 		public bool Validate()
 		{
 			CancelEventArgs e = new CancelEventArgs();
@@ -165,6 +175,10 @@ namespace Nemesis.UI.Tools
 						return false;
 					}
 					catch (FormatException)
+					{
+						return false;
+					}
+					catch (OverflowException)
 					{
 						return false;
 					}
@@ -273,6 +287,8 @@ namespace Nemesis.UI.Tools
 
         public void Remove(Item item)
         {
+            // A removed item no longer validates its control.
+            if (Items.Contains(item)) item.SetNotValidated();
             Items.Remove(item);
         }
 
@@ -346,8 +362,8 @@ namespace Nemesis.UI.Tools
             {
                 if (formatProvider == null)
                 {
-                    // Only InvalidCast and Format failures return false; overflow or a null type
-                    // still throws.
+                    // InvalidCast, Format and Overflow failures return false; a null type still
+                    // throws.
                     Convert.ChangeType(value, targetType);
                 }
                 else
@@ -360,6 +376,10 @@ namespace Nemesis.UI.Tools
                 return false;
             }
             catch (FormatException)
+            {
+                return false;
+            }
+            catch (OverflowException)
             {
                 return false;
             }

@@ -37,8 +37,9 @@ namespace Nemesis.UI.Tools
 		    var controlText = control.Text;
 		    var notEmpty = !StringIsEmpty(controlText, true);
 			// Blank text short-circuits: it passes only when the field is optional, before any
-			// selection is examined.
-			if (!notEmpty) return !required;
+			// selection is examined. A ListView or DataGridView has no text of its own, so its
+			// selection decides, and an optional one passes with none.
+			if (!notEmpty && !(control is ListView) && !(control is DataGridView)) return !required;
 			if (control is ComboBox)
 			{
 				return (((ComboBox)control).SelectedItem != null);
@@ -49,11 +50,11 @@ namespace Nemesis.UI.Tools
 			}
 			if (control is ListView)
 			{
-				return ((ListView)control).SelectedItems.Count > 0;
+				return ((ListView)control).SelectedItems.Count > 0 || !required;
 			}
 			if (control is DataGridView)
 			{
-				return ((DataGridView)control).SelectedRows.Count > 0;
+				return ((DataGridView)control).SelectedRows.Count > 0 || !required;
 			}
 
 			// Non-blank text on a control type not listed above always fails, even when required
@@ -80,8 +81,8 @@ namespace Nemesis.UI.Tools
 			try
 			{
 				// The converted value is discarded; only whether the conversion throws matters.
-				// Exceptions other than the two caught ones, such as OverflowException for
-				// "99999999999" into Int32, propagate to the caller.
+				// Exceptions other than the three caught ones propagate to the caller;
+				// "99999999999" into Int32 overflows and gives false.
 				ConvertedToTarget(controlText, targetType, formatProvider);
 				return true;
 			}
@@ -90,6 +91,10 @@ namespace Nemesis.UI.Tools
 				return false;
 			}
 			catch (FormatException)
+			{
+				return false;
+			}
+			catch (OverflowException)
 			{
 				return false;
 			}
@@ -113,7 +118,7 @@ namespace Nemesis.UI.Tools
 			if (! controlContainsText) return !required;
 			try
 			{
-				// Result discarded as above; overflow and other exceptions are not caught here.
+				// Result discarded as above; overflow gives false, other exceptions are not caught.
 				ConvertedToTarget(controlText, targetTypeCode, formatProvider);
 				return true;
 			}
@@ -122,6 +127,10 @@ namespace Nemesis.UI.Tools
 				return false;
 			}
 			catch (FormatException)
+			{
+				return false;
+			}
+			catch (OverflowException)
 			{
 				return false;
 			}

@@ -80,6 +80,7 @@ namespace Nemesis.UI.Tests
             Assert.Equal("Русский", LocalizationManager.GetLanguageName("ru"));
             Assert.Equal("xx", LocalizationManager.GetLanguageName("xx"));
 
+            Assert.Null(LocalizationManager.CurrentLanguage);
             int changed = 0;
             EventHandler onChange = (s, e) => changed++;
             LocalizationManager.LanguageChanged += onChange;

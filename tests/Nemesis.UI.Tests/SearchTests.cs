@@ -111,6 +111,28 @@ namespace Nemesis.UI.Tests
         }
 
         [Fact]
+        public void Search_TakesATimeAndLeavesADisabledCriterionOff()
+        {
+            TimeInput at = new TimeInput { Text = "09:05" };
+            form.Controls.Add(at);
+            object[] args = null;
+            SearchManager manager = new SearchManager(null, grid, search, filter, status,
+                (Func<string, DateTime?, DataTable>)((n, t) => { args = new object[] { n, t }; return Table(); }));
+            manager.SearchParameters.Add("n", name);
+            manager.SearchParameters.Add("t", at);
+            manager.SearchFinished += (s, e) => loop.Close();
+            name.Text = "Anna";
+            name.Enabled = false;
+            manager.Start();
+
+            Run(() => manager.Search());
+            Assert.Null(args[0]);
+            Assert.Equal(new TimeSpan(9, 5, 0), ((DateTime)args[1]).TimeOfDay);
+            Assert.False(name.Enabled);
+            Assert.True(at.Enabled);
+        }
+
+        [Fact]
         public void Filter_NarrowsTheViewUnlessAHandlerCancels()
         {
             SearchManager manager = new SearchManager(null, grid, search, filter, status, (Func<string, DataTable>)(name => Find(name, null, null)));
@@ -203,21 +225,25 @@ namespace Nemesis.UI.Tests
             manager.SearchParametersControls.Add(new SearchDataManager.SearchParametersControl(kind, 3));
             manager.SearchParametersControls.Add(new SearchDataManager.SearchParametersControl(name, 1, "Name", SearchDataManager.ControlFilteringTypeEnum.Like));
             manager.SearchParametersControls.Add(new SearchDataManager.SearchParametersControl(from, 2));
+            manager.SearchParametersControls.Add(new SearchDataManager.SearchParametersControl(new TimeInput(), 0, "Name", SearchDataManager.ControlFilteringTypeEnum.Equality));
             List<string> states = new List<string>();
             manager.LoadingStateChanged += (s, e) => states.Add(e.LoadingState.ToString());
             grid.EnabledChanged += (s, e) => { if (grid.Enabled) loop.Close(); };
             name.Text = "An";
             kind.SelectedIndex = 0;
+            from.Enabled = false;
             manager.Start();
 
             Run(() => search.PerformClick());
             Assert.Equal(new object[] { "An", null, Kind.Firm }, calls.Single());
             Assert.Equal("Загружено: 2 записей", status.Text);
             Assert.Equal(new[] { "Loading", "Waiting" }, states);
+            Assert.False(from.Enabled);
 
-            name.Text = "Anna";
+            name.Text = "Ann";
             manager.Filter();
-            Assert.Equal("Name like 'Anna'", ((DataTable)grid.DataSource).DefaultView.RowFilter);
+            Assert.Equal("Name like 'Ann*'", ((DataTable)grid.DataSource).DefaultView.RowFilter);
+            Assert.Single(((DataTable)grid.DataSource).DefaultView);
             manager.Stop();
             search.PerformClick();
             Assert.Single(calls);
@@ -230,6 +256,8 @@ namespace Nemesis.UI.Tests
                 new SearchDataManager.ServerObjectOptions(this, GetType(), "Fail", new[] { typeof(string) }));
             manager.SearchParametersControls.Add(new SearchDataManager.SearchParametersControl(name, 1));
             grid.EnabledChanged += (s, e) => { if (grid.Enabled) loop.Close(); };
+            List<string> states = new List<string>();
+            manager.LoadingStateChanged += (s, e) => states.Add(e.LoadingState.ToString());
             manager.Start();
             StringWriter log = new StringWriter();
             TextWriterTraceListener listener = new TextWriterTraceListener(log);
@@ -243,7 +271,8 @@ namespace Nemesis.UI.Tests
                 Trace.Listeners.Remove(listener);
             }
             Assert.Contains("нет связи", log.ToString());
-            Assert.Equal("Загрузка данных", status.Text);
+            Assert.Equal("", status.Text);
+            Assert.Equal(new[] { "Loading", "Waiting" }, states);
         }
     }
 }

@@ -121,6 +121,16 @@ namespace Nemesis.UI.Tests
             Assert.Equal(12, byCode.ConvertedValue);
             code.Text = "1.5";
             Assert.False(byCode.Validate());
+            code.Text = "99999999999";
+            Assert.False(byCode.Validate());
+            Assert.False(ValidationHelper.ValidateTargetType(code, typeof(int), null, false));
+
+            ListView list = new ListView();
+            list.Items.Add("один");
+            Assert.True(check(list, new ValidationRule { Mode = ValidationMode.SelectedItem }));
+            Assert.False(provider.GetValidationRule(list).Validate(ValidationMode.SelectedItemRequired));
+            list.Items[0].Selected = true;
+            Assert.True(provider.GetValidationRule(list).Validate(ValidationMode.SelectedItemRequired));
 
             TimeInput time = new TimeInput { AllowEmpty = true };
             Assert.True(check(time, new ValidationRule { Mode = ValidationMode.Native }));
@@ -182,6 +192,12 @@ namespace Nemesis.UI.Tests
             Assert.Equal(SystemColors.Window, custom.BackColor);
             Assert.True(ValidateManager.Validate("5", typeof(int)));
             Assert.False(ValidateManager.Validate("x", typeof(int)));
+            Assert.False(ValidateManager.Validate("99999999999", typeof(int)));
+
+            number.Text = "99999999999";
+            Assert.True(Validating(number));
+            manager.Remove(manager[0]);
+            Assert.False(Validating(number));
         }
 #pragma warning restore 618
     }
