@@ -156,7 +156,7 @@ namespace Nemesis.UI.Controls
 			base.OnKeyPress(e);
 
 			// Нажата точка
-			if (e.KeyChar == 46)
+			if (e.KeyChar == '.')
 			{
 				// Завершить ввод
 				CompleteInput();
@@ -197,25 +197,25 @@ namespace Nemesis.UI.Controls
 			int selection = this.SelectionStart;
 
 			// Дополняем день
-			string month = provider.ToString(false, false, 0, 2);
-			if (month.Length > 0)
-			{
-				int m = 0;
-				if (Int32.TryParse(month, out m))
-				{
-					provider.Replace(m.ToString("D2"), 0);
-					selection = 3;
-				}
-			}
-			
-			// Дополняем месяц
-			string day = provider.ToString(false, false, 3, 2);
+			string day = provider.ToString(false, false, 0, 2);
 			if (day.Length > 0)
 			{
 				int d = 0;
 				if (Int32.TryParse(day, out d))
 				{
-					provider.Replace(d.ToString("D2"), 3);
+					provider.Replace(d.ToString("D2"), 0);
+					selection = 3;
+				}
+			}
+			
+			// Дополняем месяц
+			string month = provider.ToString(false, false, 3, 2);
+			if (month.Length > 0)
+			{
+				int m = 0;
+				if (Int32.TryParse(month, out m))
+				{
+					provider.Replace(m.ToString("D2"), 3);
 					selection = 6;
 				}
 			}
