@@ -60,7 +60,7 @@ namespace Nemesis.UI.Controls
             finishButtonVisible = false,
             cancelButtonVisible = true,
             fireEvents = true,
-            isWelcomPage = false;
+            isWelcomePage = false;
 
         #endregion
 
@@ -861,16 +861,16 @@ namespace Nemesis.UI.Controls
         {
             // Whether the page is a finish page decides the layout: Close is shown and Reset,
             // Back, Next, Finish and Cancel are hidden.
-            bool welc = (currentPage != null && currentPage.FinishPage);
+            bool isFinishPage = (currentPage != null && currentPage.FinishPage);
           
 
             btnReset.Enabled = resetButtonEnabled;
-            btnReset.Visible = resetButtonVisible && !welc;
+            btnReset.Visible = resetButtonVisible && !isFinishPage;
 
             // In design mode Back and Next stay enabled and visible regardless of the flags, so
             // the designer can step through pages.
             btnBack.Enabled = backButtonEnabled || DesignMode;
-            btnBack.Visible = (backButtonVisible && !welc) || DesignMode;
+            btnBack.Visible = (backButtonVisible && !isFinishPage) || DesignMode;
 
             // On the first page, or with no pages, Back is disabled whatever BackButtonEnabled
             // says.
@@ -881,7 +881,7 @@ namespace Nemesis.UI.Controls
 
             btnNext.Enabled = nextButtonEnabled || DesignMode;
 
-            btnNext.Visible = (nextButtonVisible && !welc) || DesignMode;
+            btnNext.Visible = (nextButtonVisible && !isFinishPage) || DesignMode;
 
             // Next is forced off on the last page only in design mode. At run time the last page
             // keeps Next enabled, and pressing it does nothing.
@@ -891,13 +891,13 @@ namespace Nemesis.UI.Controls
             }
 
             btnFinish.Enabled = finishButtonEnabled;
-            btnFinish.Visible = finishButtonVisible && !welc;
+            btnFinish.Visible = finishButtonVisible && !isFinishPage;
 
             btnCancel.Enabled = cancelButtonEnabled;
-            btnCancel.Visible = cancelButtonVisible && !welc;
+            btnCancel.Visible = cancelButtonVisible && !isFinishPage;
 
             btnClose.Enabled = closeButtonEnabled;
-            btnClose.Visible = welc;
+            btnClose.Visible = isFinishPage;
         }
         protected void ShowWizardPage()
         {  
@@ -948,7 +948,7 @@ namespace Nemesis.UI.Controls
                 {
 
                     //Восстанавливаем (если надо) исходное расположение всех контролов
-                    if (isWelcomPage)
+                    if (isWelcomePage)
                     {
                         pnlHeader.Visible = true;
                         // Dock must be cleared before setting the bounds, or the Fill dock would
@@ -959,7 +959,7 @@ namespace Nemesis.UI.Controls
                         pnlBody.Width = pnlMain.Width - originalPadding.Left - originalPadding.Right;
                         pnlBody.Height = pnlMain.Height - originalPadding.Top - originalPadding.Bottom;
                         pnlBody.Anchor = originalAnchors;
-                        isWelcomPage = false;
+                        isWelcomePage = false;
                     }
                 }
                 else
@@ -967,7 +967,7 @@ namespace Nemesis.UI.Controls
                     // The saved layout is taken only on the change from a normal page to a welcome
                     // page. Two welcome pages in a row must not overwrite it with the docked,
                     // full-size bounds.
-                    if (!isWelcomPage)
+                    if (!isWelcomePage)
                     {  
                         /*при первом обращении к welcome page сохраняем расположение
                          всех контролов и разворачиваем тело на всю область*/
@@ -979,7 +979,7 @@ namespace Nemesis.UI.Controls
                         originalPadding = new Padding(pnlBody.Left, pnlBody.Top, pnlMain.Width - pnlBody.Right, pnlMain.Height - pnlBody.Bottom);
                         pnlHeader.Visible = false;
                         pnlBody.Dock = DockStyle.Fill;
-                        isWelcomPage = true;
+                        isWelcomePage = true;
                     }
 
                 }
@@ -1016,9 +1016,9 @@ namespace Nemesis.UI.Controls
             // coordinates, because button locations are relative to that panel.
             point = pnlButtons.PointToClient(PointToScreen(point));
 
-            Rectangle rect1 = new Rectangle(btnNext.Location, btnNext.Size);
-            Rectangle rect2 = new Rectangle(btnBack.Location, btnBack.Size);
-            return (rect1.Contains(point) || rect2.Contains(point));
+            Rectangle nextBounds = new Rectangle(btnNext.Location, btnNext.Size);
+            Rectangle backBounds = new Rectangle(btnBack.Location, btnBack.Size);
+            return (nextBounds.Contains(point) || backBounds.Contains(point));
         }
 
         /// <summary>
@@ -1207,7 +1207,6 @@ namespace Nemesis.UI.Controls
         /// </summary>
         internal void OnWizardPageAttributesChanged(object sender, EventArgs e)
         {
-            WizardPage page = (WizardPage)sender;
             ShowWizardPage();
         }
         /// <summary>
