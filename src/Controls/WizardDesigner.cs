@@ -57,16 +57,16 @@ namespace Nemesis.UI.Controls
 		/// </summary>
 		private static WizardPage GetWizardPageOfComponent(object component)
 		{
-			Control curr;
+			Control current;
 
 			if (!(component is Control))
 				return null;
 
-			curr = (Control) component;
-			while (curr != null && !(curr is WizardPage))
-				curr = curr.Parent;
+			current = (Control) component;
+			while (current != null && !(current is WizardPage))
+				current = current.Parent;
 
-			return (WizardPage) curr;
+			return (WizardPage) current;
 		}
 
 		public override void Initialize(IComponent component)
@@ -119,15 +119,15 @@ namespace Nemesis.UI.Controls
 				return;
 
 			ICollection selComponents = selectionService.GetSelectedComponents();
-			Wizard w = (Wizard)Component;
+			Wizard wizard = (Wizard)Component;
 			// Selecting anything inside a page switches the wizard to that page. Pages belonging
 			// to a different wizard are ignored, and the first match wins.
 			foreach (object o in selComponents)
 			{
 				WizardPage wizardPage = GetWizardPageOfComponent(o);
-				if (wizardPage != null && wizardPage.ParentWizard == w)
+				if (wizardPage != null && wizardPage.ParentWizard == wizard)
 				{
-					w.CurrentPage = wizardPage;
+					wizard.CurrentPage = wizardPage;
 					break;
 				}
 			}
@@ -145,9 +145,9 @@ namespace Nemesis.UI.Controls
 			IDesignerHost host = (IDesignerHost)GetService(typeof(IDesignerHost));
 			// CreateComponent gives the page a name and places it in the designer container so
 			// that it gets serialized.
-			WizardPage pg = (WizardPage)host.CreateComponent(typeof(WizardPage));
-			wizard.Pages.Add(pg);
-			wizard.CurrentPage = pg;
+			WizardPage page = (WizardPage)host.CreateComponent(typeof(WizardPage));
+			wizard.Pages.Add(page);
+			wizard.CurrentPage = page;
 
 			RaiseComponentChanged(TypeDescriptor.GetProperties(wizard)["Pages"], oldPages, wizard.Pages);
 		}

@@ -74,27 +74,27 @@ namespace Nemesis.UI.Controls
                 if (page.BorderStyle == BorderStyle.None) 
                 {
                     Rectangle rect = page.ClientRectangle;
-                    Color pc = page.BackColor;
-                    Color bc;
+                    Color backColor = page.BackColor;
+                    Color borderColor;
                     // A dark background gets a lighter dashed border and a light one a darker
                     // border, so the outline stays visible.
-                    if (pc.GetBrightness() < 0.5) 
+                    if (backColor.GetBrightness() < 0.5) 
                     {
-                        bc = ControlPaint.Light(page.BackColor);
+                        borderColor = ControlPaint.Light(page.BackColor);
                     }
                     else 
                     {
-                        bc = ControlPaint.Dark(page.BackColor);
+                        borderColor = ControlPaint.Dark(page.BackColor);
                     }
 
-                    Pen b = new Pen(bc);
-                    b.DashStyle = DashStyle.Dash;
+                    Pen pen = new Pen(borderColor);
+                    pen.DashStyle = DashStyle.Dash;
                     // The rectangle is shrunk by one pixel so that the right and bottom edges fall
                     // inside the client area.
                     rect.Width -= 1;
                     rect.Height -= 1;
-                    g.DrawRectangle(b, rect);
-                    b.Dispose();
+                    g.DrawRectangle(pen, rect);
+                    pen.Dispose();
                 }
             }
 
