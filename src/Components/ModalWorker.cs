@@ -380,9 +380,9 @@ namespace Nemesis.UI.Components
 		/// </summary>
 		private void WorkerThreadStart(object argument)
 		{
-			object lresult = null;
-			Exception lerror = null;
-			bool lcancelled = false;
+			object result = null;
+			Exception error = null;
+			bool cancelled = false;
 
 			try
 			{
@@ -390,16 +390,16 @@ namespace Nemesis.UI.Components
 				OnDoWork(e);
 
 				if (e.Cancel)
-					lcancelled = true;
+					cancelled = true;
 				else
-					lresult = e.Result;
+					result = e.Result;
 			}
 			catch (Exception ex)
 			{
-				lerror = ex;
+				error = ex;
 			}
 
-			asyncOperation.PostOperationCompleted(operationCompleted, new ModalWorkerWorkCompletedEventArgs(lresult, lerror, lcancelled));
+			asyncOperation.PostOperationCompleted(operationCompleted, new ModalWorkerWorkCompletedEventArgs(result, error, cancelled));
 		}
 
 		#endregion
