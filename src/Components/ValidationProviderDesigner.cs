@@ -41,7 +41,7 @@ namespace Nemesis.UI.Components
             {
                 // Verbs are created lazily when a control becomes the primary selection, not at
                 // initialization.
-                ss.SelectionChanged += this.OnSelectionChanging;
+                ss.SelectionChanged += this.OnSelectionChanged;
             }
         }
 
@@ -54,17 +54,17 @@ namespace Nemesis.UI.Components
                 {
                     // Unsubscribes first so that removing the rules below does not run the
                     // selection handler against a disposed designer.
-                    ss.SelectionChanged -= this.OnSelectionChanging;
+                    ss.SelectionChanged -= this.OnSelectionChanged;
                 }
 
-                ValidationProvider obj = (ValidationProvider)Component;
+                ValidationProvider provider = (ValidationProvider)Component;
                 IDesignerHost host = (IDesignerHost)GetService(typeof(IDesignerHost));
 
                 // Always destroys element 0; this relies on DestroyComponent removing the rule
                 // from Rules, otherwise the loop would not end.
-                while (obj.Rules.Count > 0)
+                while (provider.Rules.Count > 0)
                 {
-                    host.DestroyComponent(obj.Rules[0]);
+                    host.DestroyComponent(provider.Rules[0]);
                 }
 
                 DesignerVerb v;
@@ -83,7 +83,7 @@ namespace Nemesis.UI.Components
             base.Dispose(disposing);
         }
 
-        private void OnSelectionChanging(object sender, EventArgs e)
+        private void OnSelectionChanged(object sender, EventArgs e)
         {
             ISelectionService ss = (ISelectionService)GetService(typeof(ISelectionService));
 
@@ -121,9 +121,9 @@ namespace Nemesis.UI.Components
 
         private void UpdateVerb(Control control, DesignerVerb verb)
         {
-            ValidationProvider obj = (ValidationProvider)Component;
+            ValidationProvider provider = (ValidationProvider)Component;
 
-            if (!obj.Rules.Contains(control))
+            if (!provider.Rules.Contains(control))
             {
                 verb.Properties["Text"] = "Add validation with " + Component.Site.Name;
             }
@@ -135,7 +135,7 @@ namespace Nemesis.UI.Components
 
         private void UpdateRuleVerbHandler(object sender, EventArgs e)
         {
-            ValidationProvider obj = (ValidationProvider)Component;
+            ValidationProvider provider = (ValidationProvider)Component;
 
             DesignerVerb dv = (DesignerVerb)sender;
 
@@ -147,25 +147,25 @@ namespace Nemesis.UI.Components
             {
                 if (verbs[control] == dv)
                 {
-                    if (!obj.Rules.Contains(control))
+                    if (!provider.Rules.Contains(control))
                     {
                         // The rule's site name is "provider_control"; CreateComponent would reject
                         // a name already taken in the container.
-                        string name =  String.Format("{0}_{1}",obj.Site.Name,control.Site.Name);
+                        string name =  String.Format("{0}_{1}",provider.Site.Name,control.Site.Name);
                         ValidationRule rule =
                               (ValidationRule)host.CreateComponent(typeof(ValidationRule),name);
 
                         rule.Control = control;
 
-                        obj.Rules.Add(rule);
+                        provider.Rules.Add(rule);
                     }
                     else
                     {
                         // The component is destroyed before its entry is removed from Rules,
                         // because the lookup needs the control still present.
-                        host.DestroyComponent(obj.Rules[control]);
+                        host.DestroyComponent(provider.Rules[control]);
 
-                        obj.Rules.Remove(control);
+                        provider.Rules.Remove(control);
 
                     }
                     UpdateVerb(control, dv);
