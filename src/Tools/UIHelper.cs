@@ -42,10 +42,10 @@ namespace Nemesis.UI.Tools
             {
                 // The handler can set this to false to skip the children of this control and keep
                 // going with its siblings.
-                bool enumerateControlChilds = true;
+                bool enumerateChildren = true;
 
                 bool cancel = false;
-                handler(control, ref enumerateControlChilds, ref cancel);
+                handler(control, ref enumerateChildren, ref cancel);
 
                 if (cancel)
                 {
@@ -54,7 +54,7 @@ namespace Nemesis.UI.Tools
                     return;
                 }
 
-                if (enumerateControlChilds)
+                if (enumerateChildren)
                 {
                     EnumerateControls(control, handler);
                 }
