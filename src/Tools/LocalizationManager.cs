@@ -14,7 +14,6 @@ namespace Nemesis.UI.Tools
 	using Nemesis.Diagnostics;
 	using Nemesis.UI.Controls;
 	using Nemesis.UI.Forms;
-	using MWizardPage = Nemesis.UI.Controls.WizardPage;
 
 	/// <summary>
 	/// Представляет менеджер локализации приложения.
@@ -399,16 +398,14 @@ namespace Nemesis.UI.Tools
 				// case-sensitive.
 				if (string.Compare(localeNode.Name, "localization", true) == 0)
 				{
-					XmlNode locale = localeNode;
-
 					XmlNamespaceManager nsManager = new XmlNamespaceManager(new NameTable());
 					// The prefix is bound to whatever namespace the element actually has, which
 					// may be none. The same XPath then matches files with and without a default
 					// namespace.
-					nsManager.AddNamespace("localization", locale.NamespaceURI);
+					nsManager.AddNamespace("localization", localeNode.NamespaceURI);
 
 					// Десериализация языков
-					foreach (XmlNode languageNode in locale.SelectNodes("localization:language", nsManager))
+					foreach (XmlNode languageNode in localeNode.SelectNodes("localization:language", nsManager))
 					{
 						// Loading merges into existing data. A language that is already known, in
 						// any case, gets the new entries added to it, and a later file overrides
@@ -527,7 +524,7 @@ namespace Nemesis.UI.Tools
 				ApplyLocalization(language, wizard.Controls["pnlButtons"], path);
 				// Each page is keyed by its Name under the wizard path. The button panel and pages
 				// are handled here instead of through the general Controls walk.
-				foreach (MWizardPage page in wizard.Pages)
+				foreach (WizardPage page in wizard.Pages)
 					ApplyLocalization(language, page, path + "." + page.Name);
 			}
 			else
@@ -677,15 +674,15 @@ namespace Nemesis.UI.Tools
 				}
 			}
 
-			if (obj is MWizardPage)
+			if (obj is WizardPage)
 			{
 				switch (propertyName)
 				{
 					case "Title":
-						((MWizardPage)obj).Title = (string)value;
+						((WizardPage)obj).Title = (string)value;
 						return;
 					case "Description":
-						((MWizardPage)obj).Description = (string)value;
+						((WizardPage)obj).Description = (string)value;
 						return;
 				}
 			}
@@ -762,7 +759,7 @@ namespace Nemesis.UI.Tools
 				// Unlike apply, generation writes the button panel only under the wizard's own
 				// path. No shared "Wizard.Buttons" entries are produced.
 				GenerateLocalizationInternal(language, wizard.Controls["pnlButtons"], path);
-                foreach (MWizardPage page in wizard.Pages)
+                foreach (WizardPage page in wizard.Pages)
                     GenerateLocalizationInternal(language, page, path + "." + page.Name);
 			}
 			else
@@ -839,9 +836,9 @@ namespace Nemesis.UI.Tools
 				controlLocalization.Properties.Add("Text", control.Text);
 
 			// У Wizard-а две строковые локализации
-			if (control is Nemesis.UI.Controls.WizardPage)
+			if (control is WizardPage)
 			{
-				Nemesis.UI.Controls.WizardPage page = (Nemesis.UI.Controls.WizardPage)control;
+				WizardPage page = (WizardPage)control;
 				// Title and Description are recorded even when they are empty or null.
 				controlLocalization.Properties.Add("Title", page.Title);
 				controlLocalization.Properties.Add("Description", page.Description);
@@ -850,11 +847,11 @@ namespace Nemesis.UI.Tools
 			// У DockableForm-а две строковые локализации
 			if (control is DockableForm)
 			{
-				DockableForm page = (DockableForm)control;
+				DockableForm form = (DockableForm)control;
 				// A DockableForm with text can carry "Text", "TitleText" and "ToolTipText"
 				// together.
-				controlLocalization.Properties.Add("TitleText", page.TitleText);
-				controlLocalization.Properties.Add("ToolTipText", page.ToolTipText);
+				controlLocalization.Properties.Add("TitleText", form.TitleText);
+				controlLocalization.Properties.Add("ToolTipText", form.ToolTipText);
 			}
 
 			// Dropping empty entries keeps the template down to the strings that translators need
