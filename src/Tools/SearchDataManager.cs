@@ -833,13 +833,13 @@ namespace Nemesis.UI.Tools
         {
             if (control is TextBox)
             {
-                if (((TextBox)control).Text.Trim().Length > 0) return true;
+                if (control.Text.Trim().Length > 0) return true;
                 else return false;
             }
             else if (control is MaskedTextBox && !(control is DateInput) &&
                 !(control is TimeInput))
             {
-                if (((MaskedTextBox)control).Text.Trim().Length > 0) return true;
+                if (control.Text.Trim().Length > 0) return true;
                 else return false;
             }
             else if (control is DateInput)
@@ -854,7 +854,7 @@ namespace Nemesis.UI.Tools
             }
             else if (control is ComboBox)
             {
-                if (((ComboBox)control).Text.Trim().Length > 0) return true;
+                if (control.Text.Trim().Length > 0) return true;
                 else return false;
             }
             else return false;

@@ -140,16 +140,13 @@ namespace Nemesis.UI.Tools
 
 			try
 			{
-                // Stop builds the same delegate, so -= matches the += done here.
-                KeyEventHandler onKeyUp = OnKeyUp;
-
                 if (searchButton != null)
 				    searchButton.Click += OnSearchButtonClick;
                 if (filterButton != null)
 				    filterButton.Click += OnFilterButtonClick;
 
 				foreach(SearchParameter param in searchParameters)
-                    param.Control.KeyUp += onKeyUp;
+                    param.Control.KeyUp += OnKeyUp;
 
 				validationProvider = new ValidationProvider();
 				foreach(SearchParameter param in searchParameters)
@@ -200,15 +197,13 @@ namespace Nemesis.UI.Tools
 
 		public void Stop()
 		{
-            KeyEventHandler onKeyUp = OnKeyUp;
-
 			if (searchButton != null)
 				searchButton.Click -= OnSearchButtonClick;
 			if (filterButton != null)
 				filterButton.Click -= OnFilterButtonClick;
 
 			foreach (SearchParameter param in searchParameters)
-                param.Control.KeyUp -= onKeyUp;
+                param.Control.KeyUp -= OnKeyUp;
 
 			started = false;
 		}
