@@ -45,8 +45,7 @@ namespace Nemesis.UI.Forms
         {
             // The implementation is created only when a UI provider is present; otherwise the form
             // runs with local fields only.
-            IUIProvider provider = UIManager.UIProvider;
-            if (provider != null)
+            if (UIManager.UIProvider != null)
             {
                 // A virtual call from the constructor: an override runs before the derived
                 // constructor body and its field initializers have run.
