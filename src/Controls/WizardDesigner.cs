@@ -101,8 +101,7 @@ namespace Nemesis.UI.Controls
 			Wizard wizard = (Wizard)Control;
 			// The designer passes screen coordinates, and the wizard decides in client coordinates
 			// whether the mouse reaches the control itself.
-			Point p = wizard.PointToClient(point);
-			return wizard.DesignerHitTest(p);
+			return wizard.DesignerHitTest(wizard.PointToClient(point));
 		}
 
 		public override bool CanParent(System.Windows.Forms.Control control)
