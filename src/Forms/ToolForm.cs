@@ -67,8 +67,8 @@ namespace Nemesis.UI.Forms
 		}
 
 		/// <summary>
-		/// Overrides the base factory so that the provider creates a tool-form implementation
-		/// instead of a modal one.
+		/// Overrides the base factory, which creates none, so that the provider creates a
+		/// tool-form implementation.
 		/// </summary>
 		protected override void CreateImplementation()
 		{
